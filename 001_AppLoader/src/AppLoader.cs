@@ -114,10 +114,10 @@ namespace AppLoader
 				catch { }
 				frm.Opacity = (a < 0 || a > 1) ? 0.8 : a;
 
-				if (File.Exists(CF_params.pluginSkinPath + @"\btn_up.png"))
-					img_up = Image.FromFile(CF_params.pluginSkinPath + @"\btn_up.png");					
-				if (File.Exists(CF_params.pluginSkinPath + @"\btn_down.png"))					
-					img_down = Image.FromFile(CF_params.pluginSkinPath + @"\btn_down.png");					
+				if (File.Exists(Path.Combine(CF_params.pluginSkinPath, "btn_up.png")))
+					img_up = Image.FromFile(Path.Combine(CF_params.pluginSkinPath, "btn_up.png"));					
+				if (File.Exists(Path.Combine(CF_params.pluginSkinPath, "btn_down.png")))					
+					img_down = Image.FromFile(Path.Combine(CF_params.pluginSkinPath, "btn_down.png"));					
 				// img_up must exist, because its size sets the button size; without btn_up.png the
 				// Width read throws.
 				frm.BackgroundImage = img_up;	
