@@ -57,6 +57,7 @@ namespace centrafuse.Plugins
 		public ConfigReader(string path)
 		{
 			this.path = path;
+			xml.PreserveWhitespace = true;
 			Load();
 		}
 

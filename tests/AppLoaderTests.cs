@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -12,73 +11,9 @@ using centrafuse.Plugins;
 
 namespace Tests
 {
-	/// <summary>
-	/// The AppLoader plugin as the host drives it, over the shipped config and language files;
-	/// each test writes the fields it needs to config.xml and the files are restored afterwards.
-	/// </summary>
-	public class AppLoaderTests : IDisposable
+	/// <summary>The plugin's jobs as the host drives them.</summary>
+	public class AppLoaderTests : PluginTest
 	{
-		public static readonly string Dir = Path.GetDirectoryName(typeof(AppLoaderTests).Assembly.Location);
-		public static readonly string ConfigFile = Path.Combine(Dir, "config.xml");
-		public static readonly string LangFile = Path.Combine(Dir, "Languages", "English.xml");
-		public static readonly string Program = Path.Combine(Dir, "data", "record.sh");
-		private static readonly string Runs = Path.Combine(Dir, "data", "runs.txt");
-		private static readonly string LogFile = Path.Combine(Dir, "Log.txt");
-
-		private readonly string config = File.ReadAllText(ConfigFile);
-		private readonly string lang = File.ReadAllText(LangFile);
-		protected AppLoader.AppLoader plugin;
-
-		public AppLoaderTests()
-		{
-			SkinReader.CFDimensions.xPosition = 10;
-			SkinReader.CFDimensions.yPosition = 20;
-			SkinReader.CFDimensions.width = 400;
-			SkinReader.CFDimensions.height = 300;
-			SkinReader.CFDimensions.heightRatio = 1.5;
-			File.Delete(Runs);
-			File.Delete(LogFile);
-		}
-
-		public void Dispose()
-		{
-			if (plugin != null)
-				plugin.CF_pluginClose();
-			File.WriteAllText(ConfigFile, config);
-			File.WriteAllText(LangFile, lang);
-		}
-
-		/// <summary>Writes name/value pairs into config.xml, then creates and inits the plugin.</summary>
-		protected AppLoader.AppLoader Start(params string[] fields)
-		{
-			ConfigReader file = new ConfigReader(ConfigFile);
-			for (int i = 0; i < fields.Length; i += 2)
-				file.WriteField("/APPCONFIG/" + fields[i], fields[i + 1]);
-			file.Save();
-			plugin = new AppLoader.AppLoader();
-			plugin.CF_pluginInit();
-			return plugin;
-		}
-
-		protected Form ToggleButton
-		{
-			get { return (Form)typeof(AppLoader.AppLoader).GetField("frm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(plugin); }
-		}
-
-		/// <summary>The lines that the test program wrote, one a start: its folder|its arguments.</summary>
-		protected static string[] Started
-		{
-			get { return File.Exists(Runs) ? File.ReadAllLines(Runs) : new string[0]; }
-		}
-
-		/// <summary>Raises a control's protected event method, such as OnMouseUp.</summary>
-		public static void Raise(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
-		}
-
-		public static MouseEventArgs Click = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
-
 		[Fact]
 		public void InitPlacesButtonAndSetsDisplayName()
 		{
