@@ -7,7 +7,7 @@ PACKAGES := $(or $(NUGET_PACKAGES),$(HOME)/.nuget/packages)
 build: stubs/user32/libuser32.so
 	dotnet build tests/Tests.csproj
 	dotnet build examples/Host/Host.csproj
-	dotnet build 002_MultiAppLoader/MultiAppLoader.csproj
+	dotnet build examples/DragButton/DragButton.csproj
 
 stubs/user32/libuser32.so: stubs/user32/user32.c
 	gcc -shared -fPIC -o $@ $<
@@ -18,4 +18,7 @@ test: build
 run: build
 	cd examples/Host/bin/Debug/net48 && mono Host.exe
 
-.PHONY: build test run
+drag: build
+	cd examples/DragButton/bin/Debug/net48 && mono DragButton.exe
+
+.PHONY: build test run drag

@@ -21,7 +21,6 @@ namespace Tests
 
 			Assert.Equal(new Point(17, 25), ToggleButton.Location);
 			Assert.Equal(new Size(48, 48), ToggleButton.Size);
-			Assert.Equal(0.8, ToggleButton.Opacity);
 			Assert.Equal("App Loader", plugin.CF_params.displayName);
 
 			plugin.pluginLang.WriteField("/APPLANG/APPLOADER/DISPLAYNAME", "");
@@ -30,12 +29,13 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData("half")]
-		[InlineData("150")]
-		public void BadOpacityFallsBack(string opacity)
+		[InlineData("50", 0.5)]
+		[InlineData("half", 0.8)]
+		[InlineData("150", 0.8)]
+		public void OpacityIsPercentWithFallback(string opacity, double expected)
 		{
 			Start("BTN_OPACITY", opacity);
-			Assert.Equal(0.8, ToggleButton.Opacity);
+			Assert.Equal(expected, ToggleButton.Opacity);
 		}
 
 		[Fact]

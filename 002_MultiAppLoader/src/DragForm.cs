@@ -36,13 +36,13 @@ namespace MultiAppLoader
             // Values outside 0 to 1 also fall back to 0.8.
             this.Opacity = (opac < 0) || (opac > 1) ? 0.8 : opac ;
             // Set images
-            if (System.IO.File.Exists(CF_params.pluginSkinPath+"\\"+img_up_path))
+            if (System.IO.File.Exists(System.IO.Path.Combine(CF_params.pluginSkinPath, img_up_path)))
             {
-                img_up = Image.FromFile(CF_params.pluginSkinPath + "\\" + img_up_path);
+                img_up = Image.FromFile(System.IO.Path.Combine(CF_params.pluginSkinPath, img_up_path));
             }
-            if (System.IO.File.Exists(CF_params.pluginSkinPath + "\\" + img_down_path))
+            if (System.IO.File.Exists(System.IO.Path.Combine(CF_params.pluginSkinPath, img_down_path)))
             {
-                img_down = Image.FromFile(CF_params.pluginSkinPath + "\\" + img_down_path);
+                img_down = Image.FromFile(System.IO.Path.Combine(CF_params.pluginSkinPath, img_down_path));
             }            
             // Setup form
             
