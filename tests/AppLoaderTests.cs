@@ -75,10 +75,20 @@ namespace Tests
 			Start("EXE", "");
 			plugin.CF_pluginShow();
 			Assert.True(ToggleButton.Visible);
+			Raise(ToggleButton, "OnMouseUp", Click);
 
 			plugin.CF_pluginHide();
 			Assert.False(ToggleButton.Visible);
 			Assert.False(plugin.Visible);
+		}
+
+		[Fact]
+		public void ShowWithoutButtonWhenInitFailed()
+		{
+			Start("BTN_TOP", "");
+			plugin.CF_pluginShow();
+			Assert.True(plugin.Visible);
+			Assert.False(ToggleButton.Visible);
 		}
 
 		[Fact]

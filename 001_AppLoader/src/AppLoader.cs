@@ -175,9 +175,10 @@ namespace AppLoader
 			}
 
 			// The embedded window is a child of this plugin, so it is placed at 0,0 in client
-			// coordinates.
-			Win32.SetWindowPos(_process.MainWindowHandle, IntPtr.Zero,
-				0, 0, Width, Height, 0);
+			// coordinates; when no program was launched there is no window to size.
+			if (_process != null)
+				Win32.SetWindowPos(_process.MainWindowHandle, IntPtr.Zero,
+					0, 0, Width, Height, 0);
 		}
 
 		public override void CF_localskinsetup()
@@ -315,17 +316,21 @@ namespace AppLoader
 				WriteLog(e.Message);
 			}
 			
-			// Runs even when the launch failed, so the toggle button always appears with the
-			// plugin.
-			frm.Show();
-			frm.Width = frm.BackgroundImage.Width;
-			frm.Height = frm.BackgroundImage.Height;
+			// Runs even when the launch failed, so the toggle button appears with the plugin
+			// whenever init could make it.
+			if (frm != null && frm.BackgroundImage != null)
+			{
+				frm.Show();
+				frm.Width = frm.BackgroundImage.Width;
+				frm.Height = frm.BackgroundImage.Height;
+			}
 			base.CF_pluginShow();
 		}		
 
 		public override void CF_pluginHide()
 		{
-			frm.Hide();
+			if (frm != null)
+				frm.Hide();
 			base.CF_pluginHide();
 		}
 
