@@ -44,7 +44,7 @@ namespace Tests
 			Start("EXE", Program, "CMD", "-x two", "FULLSCREEN", "False", "TOP_OFFSET", "30", "BOTTOM_OFFSET", "40");
 			plugin.CF_pluginShow();
 
-			Assert.Equal(new Rectangle(10, 50, 400, 230), plugin.Bounds);
+			Assert.Equal(new Rectangle(10, 50, 400, 300 - 30 - 60), plugin.Bounds);
 			Assert.Equal(new[] { Path.GetDirectoryName(Program) + "|-x two" }, Started);
 			Assert.True(ToggleButton.Visible);
 

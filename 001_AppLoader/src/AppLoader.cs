@@ -226,9 +226,8 @@ namespace AppLoader
 
 				if (pluginConfig.ReadField(ConfigSection + "FULLSCREEN").ToUpper() == "FALSE")
 				{
-					// In this path BOTTOM_OFFSET is parsed as an int and is not scaled by
-					// heightRatio, unlike in OnFulscrUp.
-					Height -= int.Parse(pluginConfig.ReadField(ConfigSection + "BOTTOM_OFFSET"));
+					// BOTTOM_OFFSET is scaled by heightRatio, as in OnFulscrUp.
+					Height -= (int)(double.Parse(pluginConfig.ReadField(ConfigSection + "BOTTOM_OFFSET")) * SkinReader.CFDimensions.heightRatio);
 					Height -= int.Parse(pluginConfig.ReadField(ConfigSection + "TOP_OFFSET"));
 				}
 			
