@@ -27,18 +27,18 @@ namespace Tests
 			File.WriteAllText(ConfigFile, config);
 		}
 
-		/// <summary>Shows the button at its saved place, 100,100 from the skin origin 0,0.</summary>
+		/// <summary>Shows the button at its saved place, 100,100 from the skin origin 10,20.</summary>
 		private void Show(bool lockable, string opacity)
 		{
-			SkinReader.CFDimensions.xPosition = 0;
-			SkinReader.CFDimensions.yPosition = 0;
+			SkinReader.CFDimensions.xPosition = 10;
+			SkinReader.CFDimensions.yPosition = 20;
 			ConfigReader file = new ConfigReader(ConfigFile);
 			file.WriteField("/APPCONFIG/BTN_OPACITY", opacity);
 			CFPlugin.CFParams skin = new CFPlugin.CFParams();
 			skin.pluginSkinPath = Path.Combine(Folder, "Skins");
 			button = new DragForm(file, skin, "btn_up.png", "btn_down.png");
 			button.lockable = lockable;
-			button.ShowButton(0, 100, 100);
+			button.ShowButton(0, 120, 110);
 		}
 
 		/// <summary>Presses, moves the pointer by dx,dy and releases.</summary>
@@ -57,11 +57,14 @@ namespace Tests
 			Show(false, "80");
 			Move(30, 15);
 
-			Assert.Equal(new Point(130, 115), button.Location);
+			Assert.Equal(new Point(140, 135), button.Location);
 			Assert.Contains("<BTN_TOP1>115</BTN_TOP1>", File.ReadAllText(ConfigFile));
 			Assert.Contains("<BTN_LEFT1>130</BTN_LEFT1>", File.ReadAllText(ConfigFile));
 			Assert.True(button.IsWasDrag());
 			Assert.False(button.IsWasDrag());
+
+			Move(0, 0);
+			Assert.Equal(new Point(140, 135), button.Location);
 		}
 
 		[Fact]
@@ -70,7 +73,7 @@ namespace Tests
 			Show(false, "80");
 			Move(8, 3);
 
-			Assert.Equal(new Point(100, 100), button.Location);
+			Assert.Equal(new Point(110, 120), button.Location);
 			Assert.False(button.IsWasDrag());
 			Assert.Equal(config, File.ReadAllText(ConfigFile));
 		}

@@ -101,9 +101,10 @@ namespace MultiAppLoader
             {
                 if (wasMove)
                 {
-                    // Keys count from 1, so button_num 0 writes BTN_TOP1 and BTN_LEFT1.
-                    plugin_config.WriteField("/APPCONFIG/BTN_TOP" + (button_num + 1).ToString(), this.Top.ToString());
-                    plugin_config.WriteField("/APPCONFIG/BTN_LEFT" + (button_num + 1).ToString(), this.Left.ToString());
+                    // Keys count from 1, so button_num 0 writes BTN_TOP1 and BTN_LEFT1. The place is
+                    // stored as an offset from the skin origin, as the snap-back reads it.
+                    plugin_config.WriteField("/APPCONFIG/BTN_TOP" + (button_num + 1).ToString(), (this.Top - SkinReader.CFDimensions.yPosition).ToString());
+                    plugin_config.WriteField("/APPCONFIG/BTN_LEFT" + (button_num + 1).ToString(), (this.Left - SkinReader.CFDimensions.xPosition).ToString());
                     plugin_config.Save();
                 }
             }
