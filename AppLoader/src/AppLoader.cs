@@ -54,13 +54,13 @@ namespace AppLoader
 
 		public AppLoader()
 		{	
-			string executable = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			string pluginFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			// The plugin name is the last folder of the assembly's directory; PluginPath and the
 			// skin, language and icon paths are built from it.
-			int lastslash = executable.LastIndexOf("\\");
+			int lastslash = pluginFolder.LastIndexOf("\\");
 			if(lastslash != 0)
-				executable = executable.Substring(lastslash + 1);					
-			PluginName = executable;
+				pluginFolder = pluginFolder.Substring(lastslash + 1);					
+			PluginName = pluginFolder;
 			PluginPath = "plugins\\" + PluginName + "\\";
 			PluginPathSkins = PluginPath + "Skins\\";
 			PluginPathLanguages = PluginPath + "Languages\\";
@@ -104,15 +104,15 @@ namespace AppLoader
 				frm.Top = SkinReader.CFDimensions.yPosition + int.Parse(pluginConfig.ReadField(ConfigSection + "BTN_TOP"));
 				frm.Left = SkinReader.CFDimensions.xPosition + int.Parse(pluginConfig.ReadField(ConfigSection + "BTN_LEFT"));
 
-				double a = 0.8;
+				double opacity = 0.8;
 				try
 				{ 
 					// BTN_OPACITY is a percentage, so 80 becomes 0.8; a parse failure keeps 0.8
 					// and a result outside 0..1 is reset to 0.8.
-					a = (double.Parse(pluginConfig.ReadField(ConfigSection + "BTN_OPACITY"))/100);
+					opacity = (double.Parse(pluginConfig.ReadField(ConfigSection + "BTN_OPACITY"))/100);
 				}
 				catch { }
-				frm.Opacity = (a < 0 || a > 1) ? 0.8 : a;
+				frm.Opacity = (opacity < 0 || opacity > 1) ? 0.8 : opacity;
 
 				if (File.Exists(Path.Combine(CF_params.pluginSkinPath, "btn_up.png")))
 					img_up = Image.FromFile(Path.Combine(CF_params.pluginSkinPath, "btn_up.png"));					

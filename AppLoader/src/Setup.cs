@@ -129,12 +129,12 @@ namespace AppLoader
 			// Declares two setup pages, matching the two branches in CF_setupReadSettings.
 			CF_initSetup(2, 0);
 
-			string executable = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			int lastslash = executable.LastIndexOf("\\");
+			string pluginFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			int lastslash = pluginFolder.LastIndexOf("\\");
 			if(lastslash != 0)
-				executable = executable.Substring(lastslash + 1);
+				pluginFolder = pluginFolder.Substring(lastslash + 1);
 					
-			PluginName = executable;
+			PluginName = pluginFolder;
 			PluginPath = "plugins\\" + PluginName + "\\";
 			PluginPathSkins = PluginPath + "Skins\\";
 			PluginPathLanguages = PluginPath + "Languages\\";
