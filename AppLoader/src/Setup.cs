@@ -181,7 +181,7 @@ namespace AppLoader
 					this.ButtonText[i]     = pluginLang.ReadField("APPLANG/SETUP/TOP_OFFSET");
 					this.ButtonValue[i++]  = pluginConfig.ReadField("APPCONFIG/TOP_OFFSET");
 
-					this.ButtonHandler[i]  = new CFSetupHandler(this.SetFulscrEvents);
+					this.ButtonHandler[i]  = new CFSetupHandler(this.SetFullscreen);
 					this.ButtonText[i]     = pluginLang.ReadField("APPLANG/SETUP/FULLSCREEN");
 					this.ButtonValue[i++]  = pluginConfig.ReadField("APPCONFIG/FULLSCREEN");
 
@@ -315,7 +315,7 @@ namespace AppLoader
 			pluginConfig.WriteField("/APPCONFIG/LOGEVENTS", value.ToString());
 		}
 
-		private void SetFulscrEvents(ref object value)
+		private void SetFullscreen(ref object value)
 		{	
 			pluginConfig.WriteField("/APPCONFIG/FULLSCREEN", value.ToString());
 		}
